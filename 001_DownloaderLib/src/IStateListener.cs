@@ -1,0 +1,19 @@
+namespace DownloaderLib
+{
+    /// <summary>
+    /// Интерфейс для передачи сообщений о завершении скачивания.
+    /// </summary>
+    internal interface IStateListener
+    {
+        /// <summary>
+        /// Метод, передающий сообщение о текущем прогрессе скачивания.
+        /// </summary>
+        /// <param name="downloadedBytes">Прогресс скачивания.</param>
+        void progressChanged(int downloadedBytes);
+
+        /// <summary>
+        /// Методо для сообщения источнику - файл был скачен!
+        /// </summary>
+        void downloadFinished();
+    }
+}

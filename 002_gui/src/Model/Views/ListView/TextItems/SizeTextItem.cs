@@ -1,0 +1,27 @@
+using System.Drawing;
+using gui.Util;
+
+namespace gui.Model.Views.ListView.TextItems
+{
+	internal class SizeTextItem : TextItemBase, ITextItem
+	{
+		public string Text
+		{
+			get { return _text; }
+			set
+			{
+				_text = value;
+				_text = Converter.convertToMBytes(_text);
+				cutText();
+			}
+		}
+
+		protected SizeTextItem() {}
+
+		public SizeTextItem(int columnWidth, Font font)
+		{
+			_columnWidth = columnWidth;
+			_font = font;
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using System.Windows.Forms;
+using System.Drawing;
+
+namespace gui.Model.Views.ListView.TextItems
+{
+	internal abstract class TextItemBase
+	{
+		protected string _text = null;
+		protected int _columnWidth;
+		protected Font _font;
+
+		protected void cutText()
+		{
+			Size _size = TextRenderer.MeasureText(_text, _font);
+
+			if (_size.Width < _columnWidth)
+				return;
+
+			while (TextRenderer.MeasureText(_text, _font).Width >= _columnWidth)
+				_text = _text.Substring(0, _text.Length - 1);
+
+			_text = string.Format("{0}...", _text.Substring(0, _text.Length - 3));
+		}
+	}
+}
