@@ -124,7 +124,8 @@ namespace DownloaderLib
             catch (FreeDiskSpaceException) { m_state = DownloaderState.OUTPUT_ERROR; throw new FreeDiskSpaceException(); }
             catch { m_state = DownloaderState.UNEXPECTED_ERROR; throw new Exception(); }
 
-            if (Constants.SAVE_TYPE == SaveType.MANY_FILES)
+            //при перезапуске временная директория остается прежней
+            if (Constants.SAVE_TYPE == SaveType.MANY_FILES && m_tempPath == null)
             {
                 try
                 {
@@ -211,7 +212,7 @@ namespace DownloaderLib
                     //останов всех работающих потоков в пуле
                     foreach (System.Threading.Thread thread in m_threadList)
                     {
-                        if (thread != null && thread.ThreadState == ThreadState.Running)
+                        if (thread != null && (thread.ThreadState & (ThreadState.Unstarted | ThreadState.Stopped | ThreadState.Suspended | ThreadState.SuspendRequested)) == 0)
                         {
                             try
                             {
@@ -220,6 +221,12 @@ namespace DownloaderLib
                             catch { throw new SuspendException(); }
                         }
                     }
+                }
+
+                //на время паузы таймер застревания не идет
+                if (m_timer != null)
+                {
+                    m_timer.Stop();
                 }
             }
         }
@@ -236,7 +243,7 @@ namespace DownloaderLib
                     //возобновление всех остановленных потоков в пуле
                     foreach (System.Threading.Thread thread in m_threadList)
                     {
-                        if (thread != null && thread.ThreadState == ThreadState.Suspended)
+                        if (thread != null && (thread.ThreadState & (ThreadState.Suspended | ThreadState.SuspendRequested)) != 0)
                         {
                             try
                             {
@@ -245,6 +252,11 @@ namespace DownloaderLib
                             catch { throw new ResumeException(); }
                         }
                     }
+                }
+
+                if (m_timer != null)
+                {
+                    m_timer.Start();
                 }
             }
         }
@@ -271,6 +283,13 @@ namespace DownloaderLib
                             catch { }
                         }
                     }
+                }
+
+                //таймер останавливается после потоков, чтобы прерванная закачка не перезапустилась
+                if (m_timer != null)
+                {
+                    m_timer.Stop();
+                    m_timer = null;
                 }
             }
         }
