@@ -55,4 +55,13 @@ namespace CommonLib
         ONE_FILE,
         MANY_FILES
     }
+
+    /// <summary>
+    /// Состояние парсера страницы.
+    /// </summary>
+    public enum ParserState
+    {
+        Parsing,
+        End
+    }
 }

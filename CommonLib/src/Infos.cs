@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Net;
 
 namespace CommonLib
@@ -39,5 +40,23 @@ namespace CommonLib
     public class CookieInfo
     {
         public CookieContainer Cookies { get; set; }
+    }
+
+    /// <summary>
+    /// Информация о видео, найденном на странице.
+    /// </summary>
+    public class MediaInfo
+    {
+        /// <summary>
+        /// Качества видео, по одному файлу на каждое.
+        /// </summary>
+        public List<QualityInfo> QualityInfos { get; } = new List<QualityInfo>();
+
+        public string Title { get; set; }
+
+        /// <summary>
+        /// Длительность в секундах.
+        /// </summary>
+        public int Duration { get; set; }
     }
 }
