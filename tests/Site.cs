@@ -22,7 +22,7 @@ namespace tests
 
         public Site()
         {
-            // Under Mono the pool starts small and loopback gets two connections; .NET gives loopback no limit.
+            // Mono's pool starts small and gives a host two connections: enough threads and connections for all chunks at once.
             System.Threading.ThreadPool.SetMinThreads(16, 16);
             ServicePointManager.DefaultConnectionLimit = 100;
             Directory.CreateDirectory(Path.Combine(Dir, "site"));
