@@ -29,11 +29,11 @@ namespace tests
 
         public void Dispose() { _site.Dispose(); }
 
-        private HTTPDownloader Start(string url, ProxyInfo proxy = null, CookieInfo cookies = null)
+        private HTTPDownloader Start(string url, ProxyInfo proxy = null, CookieInfo cookies = null, int size = Size)
         {
             HTTPDownloader downloader = (HTTPDownloader)DownloaderFactory.createDownloader(DownloaderType.HTTP);
             downloader.DownloadFinishedEventHandler += (s, e) => _finished.Set();
-            downloader.setQualityInfo(new QualityInfo { MediaUrl = url, FileSize = Size, OutputPath = _output });
+            downloader.setQualityInfo(new QualityInfo { MediaUrl = url, FileSize = size, OutputPath = _output });
             downloader.setProxyInfo(proxy);
             downloader.setCookieInfo(cookies);
             downloader.download();
@@ -95,10 +95,7 @@ namespace tests
             Constants.SILENT_INTERVAL = 1000;
             _site.Stub.Rate = 10000;
             byte[] data = _site.AddFile("b.bin", 65537);
-            HTTPDownloader downloader = (HTTPDownloader)DownloaderFactory.createDownloader(DownloaderType.HTTP);
-            downloader.DownloadFinishedEventHandler += (s, e) => _finished.Set();
-            downloader.setQualityInfo(new QualityInfo { MediaUrl = _site.Url("b.bin"), FileSize = 65537, OutputPath = _output });
-            downloader.download();
+            HTTPDownloader downloader = Start(_site.Url("b.bin"), size: 65537);
 
             // Once the last chunk is saved, the restart asks for the first chunk again; then the site speeds up.
             Func<int> firstChunkRequests = () => _site.Log.ToString().Split('\n').Count(l => l.Contains("Range= "));
