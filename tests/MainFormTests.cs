@@ -42,6 +42,10 @@ namespace tests
                 ListView list = (ListView)control("downloadsList");
                 WaitFor(() => list.Items.Count == 1 && list.Items[0].SubItems[4].Text == "Finished");
                 Assert.Equal(data, File.ReadAllBytes(Path.Combine(_site.Dir, "clip.mp4")));
+
+                list.Items[0].Selected = true;
+                ((Button)control("pauseButton")).PerformClick();
+                Assert.Equal("Finished", list.Items[0].SubItems[4].Text);
             }
         }
     }

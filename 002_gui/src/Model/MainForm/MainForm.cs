@@ -174,6 +174,10 @@ namespace gui.Model.MainForm
             if (this._downloadsList.SelectedIndices.Count == 0) return;
 
             int id = this._downloadsList.SelectedIndices[0];
+            // A finished or aborted download is over: its row keeps its state.
+            string shown = this._downloadsList.Items[id].SubItems[STATE_COLUMN].Text;
+            if (shown == GuiState.Finished.ToString() || shown == GuiState.Aborted.ToString()) return;
+
             switch (state)
             {
                 case GuiState.Paused: this._downloaders[id].suspend(); break;
