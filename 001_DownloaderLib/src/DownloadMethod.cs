@@ -171,6 +171,7 @@ namespace DownloaderLib
                                 if (bytesRead > 0)
                                 {
                                     System.Buffer.BlockCopy(buffer, 0, curChunk.Buffer, globalBytesRead, bytesRead);
+                                    globalBytesRead += bytesRead;
                                 }
 
                                 break;
@@ -193,6 +194,9 @@ namespace DownloaderLib
                     }
                 }
                 resp.Close();
+
+                //ответ закончился раньше, чем пришел весь кусок
+                if (globalBytesRead != curChunk.Buffer.Length) { m_Downloaded = false; return; }
             }
             catch { m_Downloaded = false; return; }
 

@@ -23,7 +23,7 @@ namespace DownloaderLib
         /// <summary>
         /// Выбранный метод сохранения.
         /// </summary>
-        SaveType m_saveType = SaveType.MANY_FILES;
+        SaveType m_saveType = SaveType.ONE_FILE;
 
         /// <summary>
         /// Конструктор конкретного метода сохранения в один файл.

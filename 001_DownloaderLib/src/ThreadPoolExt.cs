@@ -396,6 +396,7 @@ namespace DownloaderLib
                 return;
 
             DownloadMethod downloader = null;
+            bool downloaded = false;
 
             //повторное скачивание, если файл не был скачен
             for (int i = 0; i < Constants.REDOWNLOAD_COUNT; i++)
@@ -406,12 +407,13 @@ namespace DownloaderLib
                  downloader.Url = m_qInfo.MediaUrl;
                  downloader.downloadContent(currentChunk, m_chunkCount);
 
-                 if (downloader.Downloaded && currentChunk.Buffer != null && currentChunk.Buffer.Length == (currentChunk.FinalPosition - currentChunk.StartPosition))
+                 downloaded = downloader.Downloaded && currentChunk.Buffer != null && currentChunk.Buffer.Length == (currentChunk.FinalPosition - currentChunk.StartPosition);
+                 if (downloaded)
                     break;
             }
 
-            // если не получилось скачать чанк, то считаем загрузку неудачной
-            if (!downloader.Downloaded)
+            // если не получилось скачать чанк целиком, то считаем загрузку неудачной
+            if (!downloaded)
             {
                 m_state = DownloaderState.CHUNK_DOWNLOAD_ERROR;
                 return;
@@ -434,7 +436,7 @@ namespace DownloaderLib
                 {
                     m_saver.save(currentChunk);
                 }
-                catch { return; }
+                catch { m_state = DownloaderState.UNEXPECTED_ERROR; return; }
             }
         }
 
@@ -497,7 +499,7 @@ namespace DownloaderLib
             if (m_threadList != null && m_chunkMap != null)
             {
                 //прерывание всех текущих потоков
-                foreach (Thread thread in m_threadList)
+                foreach (Thread thread in m_threadList.ToList())
                 {
                     if (thread != null && thread.IsAlive)
                     {
@@ -564,6 +566,7 @@ namespace DownloaderLib
                 } catch (Exception e)
                 {
                     Console.WriteLine(e.Message);
+                    m_state = DownloaderState.UNEXPECTED_ERROR;
                 }
 
                 //теперь этот кусок нам не нужен больше - можно очистить из памяти
