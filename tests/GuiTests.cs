@@ -136,6 +136,7 @@ namespace tests
             string cut = new SubItemText(new DurationTextItem(50, _font) { Text = "3725" }).Text;
             Assert.EndsWith("...", cut);
             Assert.StartsWith(cut.Substring(0, cut.Length - 3), "01:02");
+            Assert.Equal("...", new SubItemText(new DurationTextItem(0, _font) { Text = "3725" }).Text);
         }
 
         [Fact]
@@ -150,8 +151,14 @@ namespace tests
             MultiPictureLabel framed = new MultiPictureLabel(40, new Bitmap(200, 30), new Bitmap(16, 16), "Ready");
             Assert.Equal(new Size(200, 40), framed.Size);
             Assert.Equal(new Point(0, 5), framed.Controls[2].Location);
-            Assert.Equal(new Point(5, 7), framed.Controls[1].Location);
-            Assert.Equal(new Point(26, (30 - framed.Controls[0].Height) / 2), framed.Controls[0].Location);
+            Assert.Equal(new Point(5, 12), framed.Controls[1].Location);
+            Assert.Equal(new Point(26, 5 + (30 - framed.Controls[0].Height) / 2), framed.Controls[0].Location);
+
+            // A wider top image moves the label; no bottom image clears the bottom picture.
+            framed.TopImage = new Bitmap(32, 16);
+            Assert.Equal(42, framed.Controls[0].Left);
+            framed.BottomImage = null;
+            Assert.Null(((PictureBox)framed.Controls[2]).Image);
         }
 
         private class DrawnCombo : ImageCombo.ImageCombo

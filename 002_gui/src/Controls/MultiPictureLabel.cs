@@ -123,6 +123,7 @@ namespace gui.Controls
                 else
                 {
                     this._bottomUsed = false;                    
+                    this._bottomPictureBox.Image = null;
                     initTopPictureBox();
                     initLabel();
                 }
@@ -140,6 +141,7 @@ namespace gui.Controls
                 {
                     this._topImage = value;
                     initTopPictureBox();
+                    initLabel();
                 }
             }
         }
@@ -236,11 +238,11 @@ namespace gui.Controls
         {
             this._topPictureBox.Size = new System.Drawing.Size(this._topImage.Width, this._topImage.Height);
             this._topPictureBox.Image = this._topImage;
-            // With a bottom image, centring uses the bottom picture box height rather than
-            // _labelHeight, e.g. a bottom height of 30 and a top height of 16 give y = 7.
+            // With a bottom image, the picture is centred on the bottom picture box rather than on
+            // _labelHeight, e.g. a bottom box at y = 5 with a height of 30 and a top height of 16 give y = 12.
             if (this._bottomUsed)
             {
-                this._topPictureBox.Location = new System.Drawing.Point(5,
+                this._topPictureBox.Location = new System.Drawing.Point(5, this._bottomPictureBox.Top +
                     (this._bottomPictureBox.Height - this._topPictureBox.Height) / 2);
             }
             else
@@ -258,7 +260,7 @@ namespace gui.Controls
             {               
                 // The label's height comes from AutoSize, so its text is assigned first, before
                 // this position is computed.
-                this._label.Location = new System.Drawing.Point(10 + this._topPictureBox.Width,
+                this._label.Location = new System.Drawing.Point(10 + this._topPictureBox.Width, this._bottomPictureBox.Top +
                     (this._bottomPictureBox.Height - this._label.Height) / 2);
             }
             else

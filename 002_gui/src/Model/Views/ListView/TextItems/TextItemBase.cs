@@ -16,10 +16,10 @@ namespace gui.Model.Views.ListView.TextItems
 			if (_size.Width < _columnWidth)
 				return;
 
-			while (TextRenderer.MeasureText(_text, _font).Width >= _columnWidth)
+			while (_text.Length > 0 && TextRenderer.MeasureText(_text, _font).Width >= _columnWidth)
 				_text = _text.Substring(0, _text.Length - 1);
 
-			_text = string.Format("{0}...", _text.Substring(0, _text.Length - 3));
+			_text = string.Format("{0}...", _text.Substring(0, System.Math.Max(0, _text.Length - 3)));
 		}
 	}
 }
