@@ -113,10 +113,11 @@ namespace ImageCombo
       //If item is header we draw only text
       if (drawItemEventArgs.Index < 0)
       {
-        drawItemEventArgs.Graphics.DrawString(Text, drawItemEventArgs.Font,
-          new SolidBrush(drawItemEventArgs.ForeColor),
-          drawItemEventArgs.Bounds.Left + imgs.ImageSize.Width,
-          drawItemEventArgs.Bounds.Top);
+        using (SolidBrush brush = new SolidBrush(drawItemEventArgs.ForeColor))
+          drawItemEventArgs.Graphics.DrawString(Text, drawItemEventArgs.Font,
+            brush,
+            drawItemEventArgs.Bounds.Left + imgs.ImageSize.Width,
+            drawItemEventArgs.Bounds.Top);
         return;
       }
 
@@ -144,25 +145,31 @@ namespace ImageCombo
             drawItemEventArgs.Bounds.Top + _y, item.ImageIndex);
 
           //Draw text and 1 pixel for padding
-          drawItemEventArgs.Graphics.DrawString(item.Text, cFont,
-            new SolidBrush(Color.Black),
-            drawItemEventArgs.Bounds.Left + imgs.ImageSize.Width + _x,
-            drawItemEventArgs.Bounds.Top + _y);
+          using (SolidBrush brush = new SolidBrush(cColor))
+            drawItemEventArgs.Graphics.DrawString(item.Text, cFont,
+              brush,
+              drawItemEventArgs.Bounds.Left + imgs.ImageSize.Width + _x,
+              drawItemEventArgs.Bounds.Top + _y);
         }
         else
           //Draw text for default position
-          drawItemEventArgs.Graphics.DrawString(item.Text, cFont,
-            new SolidBrush(cColor),
-            drawItemEventArgs.Bounds.Left + imgs.ImageSize.Width,
-            drawItemEventArgs.Bounds.Top);
+          using (SolidBrush brush = new SolidBrush(cColor))
+            drawItemEventArgs.Graphics.DrawString(item.Text, cFont,
+              brush,
+              drawItemEventArgs.Bounds.Left + imgs.ImageSize.Width,
+              drawItemEventArgs.Bounds.Top);
+
+        //The bold font was made for this item alone
+        if (item.Mark) cFont.Dispose();
       }
       else
         //Draw text
-        drawItemEventArgs.Graphics.DrawString(Items[drawItemEventArgs.Index].ToString(),
-          drawItemEventArgs.Font,
-          new SolidBrush(drawItemEventArgs.ForeColor),
-          drawItemEventArgs.Bounds.Left + imgs.ImageSize.Width,
-          drawItemEventArgs.Bounds.Top);
+        using (SolidBrush brush = new SolidBrush(drawItemEventArgs.ForeColor))
+          drawItemEventArgs.Graphics.DrawString(Items[drawItemEventArgs.Index].ToString(),
+            drawItemEventArgs.Font,
+            brush,
+            drawItemEventArgs.Bounds.Left + imgs.ImageSize.Width,
+            drawItemEventArgs.Bounds.Top);
     }
   }
 
@@ -201,7 +208,10 @@ namespace ImageCombo
     {
       if ((State & DrawItemState.Selected) > 0)
       {
-        Graphics.FillRectangle(new SolidBrush(RealSelectionColor), Bounds);
+        using (SolidBrush sb = new SolidBrush(RealSelectionColor))
+        {
+          Graphics.FillRectangle(sb, Bounds);
+        }
       }
       else
       {
