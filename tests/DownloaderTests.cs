@@ -57,26 +57,38 @@ namespace tests
             Assert.Contains("Range=bytes=262144-", _site.Log.ToString());
         }
 
-        private static Error ErrorOnceGivenUp(HTTPDownloader downloader)
+        private static Error ErrorOnceFailed(HTTPDownloader downloader)
         {
-            for (int i = 0; i < 100 && downloader.getError() == Error.Success; i++) Thread.Sleep(50);
+            for (int i = 0; i < 200 && downloader.getError() == Error.Success; i++) Thread.Sleep(50);
             return downloader.getError();
         }
 
         [Theory]
         [InlineData(DownloadMethodType.REQUEST)]
         [InlineData(DownloadMethodType.WEBCLIENT)]
-        public void ChunkCutShortIsNotSavedAndEndsInAnError(DownloadMethodType method)
+        public void ChunkCutShortIsNotSavedAndIsAnError(DownloadMethodType method)
         {
             // The site's file is 10000 bytes short of the size asked for: the last chunk's response ends early.
             Constants.DOWNLOAD_METHOD_TYPE = method;
-            Constants.SILENT_INTERVAL = 300;
             _site.Stub.Rate = 0;
             HTTPDownloader downloader = Start(_site.Url("a.bin"), size: Size + 10000);
 
-            Assert.Equal(Error.UNEXPECTED_ERROR, ErrorOnceGivenUp(downloader));
+            Assert.Equal(Error.UNEXPECTED_ERROR, ErrorOnceFailed(downloader));
             Assert.False(_finished.WaitOne(0));
             Assert.False(File.Exists(_output));
+            downloader.abort();
+        }
+
+        [Fact]
+        public void StallPastTheLastRestartIsAnError()
+        {
+            // No chunk arrives within the interval: the download restarts until it gives up.
+            Constants.SILENT_INTERVAL = 300;
+            _site.Stub.Rate = 1000;
+            HTTPDownloader downloader = Start(_site.Url("a.bin"));
+
+            Assert.Equal(Error.UNEXPECTED_ERROR, ErrorOnceFailed(downloader));
+            downloader.abort();
         }
 
         [Fact]
@@ -86,7 +98,7 @@ namespace tests
             File.WriteAllText(Path.GetDirectoryName(_output), "");
             HTTPDownloader downloader = Start(_site.Url("a.bin"));
 
-            Assert.Equal(Error.UNEXPECTED_ERROR, ErrorOnceGivenUp(downloader));
+            Assert.Equal(Error.UNEXPECTED_ERROR, ErrorOnceFailed(downloader));
             Assert.False(_finished.WaitOne(0));
         }
 

@@ -213,7 +213,7 @@ namespace DownloaderLib
             //если в результатах работы закачки получено, что был потерян доступ к интернету - возвратить соответствующую ошибку
             if (m_threadPool.getState() == DownloaderState.INTERNET_CONNECTION_ERROR)
             { m_error = Error.INTERNET_CONNECTION_ERROR; }
-            else if (m_threadPool.getState() == DownloaderState.UNEXPECTED_ERROR || m_threadPool.getState() == DownloaderState.CONNECTION_ERROR)
+            else if (m_threadPool.getState() == DownloaderState.UNEXPECTED_ERROR || m_threadPool.getState() == DownloaderState.CHUNK_DOWNLOAD_ERROR || m_threadPool.getState() == DownloaderState.CONNECTION_ERROR)
             { m_error = Error.UNEXPECTED_ERROR; }
             else if (m_threadPool.getState() == DownloaderState.OUTPUT_ERROR)
             { m_error = Error.HDD_SPACE_ERROR; }
