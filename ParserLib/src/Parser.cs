@@ -34,7 +34,7 @@ namespace ParserLib
 
         #region Задание параметров
 
-        public void setLoign(string login) { m_login = login; }
+        public void setLogin(string login) { m_login = login; }
         public void setPassword(string password) { m_password = password; }
         public void setProxyAddress(string proxyAddress) { m_proxyAddress = proxyAddress; }
         public void setProxyLogin(string proxyLogin) { m_proxyLogin = proxyLogin; }

@@ -152,7 +152,7 @@ namespace gui.Model.MainForm
             {
                 this._manager = new DownloadManager();
                 this._manager.LibParser = new ParserLib.Parser();
-                this._manager.LibParser.setLoign(this._login);
+                this._manager.LibParser.setLogin(this._login);
                 this._manager.LibParser.setPassword(this._password);
                 this._manager.LibParser.setProxyAddress(this._proxy);
                 this._manager.LibParser.setProxyLogin(this._proxyLogin);
