@@ -229,10 +229,10 @@ namespace DownloaderLib
         /// <summary>
         /// Метод, передающий сообщение о текущем прогрессе скачивания.
         /// </summary>
-        /// <param name="downloadedBytes">Прогресс скачивания.</param>
-        public void progressChanged(int downloadedBytes)
+        /// <param name="progress">Прогресс скачивания.</param>
+        public void progressChanged(int progress)
         {
-            m_progress = downloadedBytes;
+            m_progress = progress;
         }
 
         /// <summary>

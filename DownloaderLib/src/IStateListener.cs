@@ -8,8 +8,8 @@ namespace DownloaderLib
         /// <summary>
         /// Метод, передающий сообщение о текущем прогрессе скачивания.
         /// </summary>
-        /// <param name="downloadedBytes">Прогресс скачивания.</param>
-        void progressChanged(int downloadedBytes);
+        /// <param name="progress">Прогресс скачивания.</param>
+        void progressChanged(int progress);
 
         /// <summary>
         /// Методо для сообщения источнику - файл был скачен!
