@@ -66,10 +66,10 @@ namespace DownloaderLib
         /// Метод, производящий конкатенацию временных файлов в итоговый. Вызывается в конце закачки.
         /// </summary>
         /// <param name="tempDir">Директория, в которой хранятся временные файлы.</param>
-        /// <param name="outputDir">Output-директория.</param>
-        public static void combineChunks(string tempDir, string outputDir)
+        /// <param name="outputPath">Путь итогового файла.</param>
+        public static void combineChunks(string tempDir, string outputPath)
         {
-            if (String.IsNullOrEmpty(tempDir) || String.IsNullOrEmpty(outputDir))
+            if (String.IsNullOrEmpty(tempDir) || String.IsNullOrEmpty(outputPath))
                 throw new InputArgumentException();
             if (!Directory.Exists(tempDir))
                 throw new ElementNotFoundException();
@@ -91,17 +91,17 @@ namespace DownloaderLib
                 }
             }
 
-            if (!Directory.Exists(Path.GetDirectoryName(outputDir)))
+            if (!Directory.Exists(Path.GetDirectoryName(outputPath)))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(outputDir));
+                Directory.CreateDirectory(Path.GetDirectoryName(outputPath));
             }
 
-            if (File.Exists(outputDir))
+            if (File.Exists(outputPath))
             {
-                File.Delete(outputDir);
+                File.Delete(outputPath);
             }
 
-            using (FileStream fs = new FileStream(outputDir, FileMode.Create, System.IO.FileAccess.Write, FileShare.Write))
+            using (FileStream fs = new FileStream(outputPath, FileMode.Create, System.IO.FileAccess.Write, FileShare.Write))
             {
                 foreach (String name in fileNames)
                 {
