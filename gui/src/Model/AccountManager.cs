@@ -17,7 +17,7 @@ namespace gui.Model
         public static void FillGlobalSettings()
         {
             string login = String.Empty;
-            string password = String.Empty;
+            string checkedSlot = String.Empty;
             // Any exception from registry access is swallowed, so a failure leaves the settings as
             // they were.
             try
@@ -33,24 +33,24 @@ namespace gui.Model
                         {
                             if (RegistryProcessor.getFromRegistry(Common.REGISTRY_PATH_ACCOUNTS,
                                 "Checked",
-                                ref password,
+                                ref checkedSlot,
                                 RegistryProcessor.RegistryParts.HKLM_CURRENT_USER) == State.ErrorCode.Success)
                             {
                                 // The slot number is compared as text, e.g. slot 2 is picked only
                                 // when "Checked" holds "2"; an empty value or "None" picks no
                                 // slot.
-                                if (!String.IsNullOrEmpty(password) && !password.Equals("None") && i.ToString().Equals(password))
+                                if (!String.IsNullOrEmpty(checkedSlot) && !checkedSlot.Equals("None") && i.ToString().Equals(checkedSlot))
                                 {
-                                    string pas = String.Empty;
+                                    string password = String.Empty;
                                     if (RegistryProcessor.getFromRegistry(Common.REGISTRY_PATH_ACCOUNTS,
                                         login,
-                                        ref pas,
+                                        ref password,
                                         RegistryProcessor.RegistryParts.HKLM_CURRENT_USER) == State.ErrorCode.Success)
                                     {
-                                        if (!String.IsNullOrEmpty(pas))
+                                        if (!String.IsNullOrEmpty(password))
                                         {
                                             gui.Model.SettingsContainer.Login = login;
-                                            gui.Model.SettingsContainer.Password = pas;
+                                            gui.Model.SettingsContainer.Password = password;
                                         }
                                     }
                                 }
