@@ -42,7 +42,7 @@ namespace ImageCombo
     }
 
     /// <summary>
-    /// Object of valrinia
+    /// Object of ImageList
     /// </summary>
     private ImageList imgs = new ImageList();
 
@@ -59,7 +59,7 @@ namespace ImageCombo
     }
 
     /// <summary>
-    /// Object of valrinia
+    /// Object of ImageList
     /// </summary>
     public ImageList ImageList
     {
@@ -174,7 +174,7 @@ namespace ImageCombo
   }
 
   /// <summary>
-  /// Advanced vec of event
+  /// Advanced args of event
   /// </summary>
   internal class MyDrawItemEventArgs : DrawItemEventArgs
   {
