@@ -242,7 +242,7 @@ namespace gui.Controls
             // _labelHeight, e.g. a bottom box at y = 5 with a height of 30 and a top height of 16 give y = 12.
             if (this._bottomUsed)
             {
-                this._topPictureBox.Location = new System.Drawing.Point(5, this._bottomPictureBox.Top +
+                this._topPictureBox.Location = new System.Drawing.Point(DEFAULT_GAP, this._bottomPictureBox.Top +
                     (this._bottomPictureBox.Height - this._topPictureBox.Height) / 2);
             }
             else
