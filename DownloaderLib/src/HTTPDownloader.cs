@@ -50,11 +50,8 @@ namespace DownloaderLib
             m_threadPool = new ThreadPoolExt();
 
             //события получения информации о процессе загрузке и ее окончании
-            ProgressChangedHandler progressEvent = new ProgressChangedHandler(progressChanged);
-            DownloadFinishedHandler finishedEvent = new DownloadFinishedHandler(downloadFinished);
-
-            m_threadPool.ProgressChangedEvent += progressEvent;
-            m_threadPool.DownloadFinishedEvent += finishedEvent;
+            m_threadPool.ProgressChangedEvent += progressChanged;
+            m_threadPool.DownloadFinishedEvent += downloadFinished;
         }
         
         /// <summary>
@@ -68,11 +65,8 @@ namespace DownloaderLib
             m_threadPool = new ThreadPoolExt();
 
             //события получения информации о процессе загрузке и ее окончании
-            ProgressChangedHandler progressEvent = new ProgressChangedHandler(progressChanged);
-            DownloadFinishedHandler finishedEvent = new DownloadFinishedHandler(downloadFinished);
-
-            m_threadPool.ProgressChangedEvent += progressEvent;
-            m_threadPool.DownloadFinishedEvent += finishedEvent;
+            m_threadPool.ProgressChangedEvent += progressChanged;
+            m_threadPool.DownloadFinishedEvent += downloadFinished;
 
             m_qInfo = qInfo;
             m_pInfo = pInfo; 

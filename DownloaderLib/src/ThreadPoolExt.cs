@@ -429,8 +429,7 @@ namespace DownloaderLib
             if (m_saver != null)
             {
                 //получение события об окончании сохранения
-                ChunkSavedHandler ev = new ChunkSavedHandler(chunkSaved);
-                m_saver.ChunkSavedEvent += ev;
+                m_saver.ChunkSavedEvent += chunkSaved;
 
                 try
                 {
