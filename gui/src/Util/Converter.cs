@@ -26,13 +26,11 @@ namespace gui.Util
             // Zero or negative durations, including a parsed "0", are shown as "not def".
             if (duration <= 0) return "not def";
 
-            string time;
             TimeSpan timeSpan = TimeSpan.FromSeconds(duration);
             // Each part is left-padded to two digits, e.g. 65 seconds gives "00:01:05".
-            time = String.Format("{0}:{1}:{2}", (((int)timeSpan.TotalHours).ToString().Length == 1) ? "0" + ((int)timeSpan.TotalHours).ToString() : ((int)timeSpan.TotalHours).ToString(),
+            return String.Format("{0}:{1}:{2}", (((int)timeSpan.TotalHours).ToString().Length == 1) ? "0" + ((int)timeSpan.TotalHours).ToString() : ((int)timeSpan.TotalHours).ToString(),
                 (timeSpan.Minutes.ToString().Length == 1) ? "0" + timeSpan.Minutes.ToString() : timeSpan.Minutes.ToString(),
                 (timeSpan.Seconds.ToString().Length == 1 ? "0" + timeSpan.Seconds.ToString() : timeSpan.Seconds.ToString()));
-            return time;
         }
 
         public static string convertToMBytes(string sizeInBytes)

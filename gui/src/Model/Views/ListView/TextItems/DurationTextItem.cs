@@ -22,9 +22,8 @@ namespace gui.Model.Views.ListView.TextItems
             get { return _text; }
             set
             {
-                this._text = value;
                 // For example, "3725" becomes "01:02:05", and a non-numeric value becomes null.
-                this._text = gui.Util.Converter.convertDuration(this._text);
+                this._text = gui.Util.Converter.convertDuration(value);
                 cutText();
             }
         }

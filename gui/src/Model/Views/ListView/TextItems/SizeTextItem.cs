@@ -10,8 +10,7 @@ namespace gui.Model.Views.ListView.TextItems
 			get { return _text; }
 			set
 			{
-				_text = value;
-				_text = Converter.convertToMBytes(_text);
+				_text = Converter.convertToMBytes(value);
 				cutText();
 			}
 		}

@@ -11,9 +11,7 @@ namespace gui.Model.Views.ListView.TextItems
 
 		protected void cutText()
 		{
-			Size _size = TextRenderer.MeasureText(_text, _font);
-
-			if (_size.Width < _columnWidth)
+			if (TextRenderer.MeasureText(_text, _font).Width < _columnWidth)
 				return;
 
 			while (_text.Length > 0 && TextRenderer.MeasureText(_text, _font).Width >= _columnWidth)
